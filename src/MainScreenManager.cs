@@ -119,6 +119,14 @@ public class MainScreenManager : MonoBehaviour
 
             Debug.Log(theme.ThemeType2);
         }
+
+        // Basic-clothes items stay hidden until a discarded upper or lower item brings them back.
+        upperBasicClothes = Instantiate(itemWearablePrefab) as ItemWearable;
+        upperBasicClothes.Type = ItemWearable.ItemType.Upper;
+        upperBasicClothes.ItemSprite.renderer.enabled = false;
+        lowerBasicClothes = Instantiate(itemWearablePrefab) as ItemWearable;
+        lowerBasicClothes.Type = ItemWearable.ItemType.Lower;
+        lowerBasicClothes.ItemSprite.renderer.enabled = false;
         
         // Select a random theme
         currentTheme = runningThemes[UnityEngine.Random.Range(0,runningThemes.Count)];

@@ -57,6 +57,13 @@ public class SelectManager : MonoBehaviour
             // be released.
             Resources.UnloadUnusedAssets();
         }
+        else if (System.Enum.IsDefined(typeof(CharacterType), btnName))
+        {
+            SoundManager.Instance.PlaySoundEffect(SoundManager.Instance.sfxPlayButton);
+            GameManager.Instance.SelectedCharacter = (CharacterType)System.Enum.Parse(typeof(CharacterType), btnName);
+            Application.LoadLevel("MainScreen");
+            Resources.UnloadUnusedAssets();
+        }
     }
 
 

@@ -12,56 +12,54 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool destroyed;
         [NonSerialized] string objectName = "";
-        public virtual string name { get { return objectName; } set { objectName = value; } }
-        static bool Dead(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
-        public static bool operator ==(Object a, Object b) { bool x = Dead(a), y = Dead(b); return x || y ? x && y : ReferenceEquals(a, b); }
-        public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !Dead(o); }
-        public override bool Equals(object o) { return o == null ? destroyed : o is Object && this == (Object)o; }
-        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-        public static Object Instantiate(Object original) { return Engine.Clone(original); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
-        public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
-        public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
+        public virtual string name { get => objectName; set => objectName = value; }
+        static bool Dead(Object o) => ReferenceEquals(o, null) || o.destroyed;
+        public static bool operator ==(Object a, Object b) => Dead(a) || Dead(b) ? Dead(a) && Dead(b) : ReferenceEquals(a, b);
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !Dead(o);
+        public override bool Equals(object o) => o == null ? destroyed : o is Object && this == (Object)o;
+        public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+        public override string ToString() => name + " (" + GetType().FullName + ")";
+        public static Object Instantiate(Object original) => Engine.Clone(original);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
+        public static void Destroy(Object obj) => Engine.Destroy(obj, false);
+        public static void DestroyImmediate(Object obj) => Engine.Destroy(obj, true);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject g = target as GameObject ?? (target as Component)?.gameObject;
             if (g) g.transform.root.gameObject.kept = true;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll<T>(); }
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll<T>();
     }
 
     public sealed class GameObject : Object
     {
-        [NonSerialized] internal List<Component> comps = new List<Component>();
-        [NonSerialized] internal bool active = true, kept, prefab;
-        public Transform transform { get; private set; }
+        internal List<Component> comps = new List<Component>();
+        internal bool active = true, kept, prefab;
+        public Transform transform { get; }
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
-            transform = new Transform();
-            Attach(transform);
+            Attach(transform = new Transform());
             Engine.objects.Add(this);
         }
-        public bool activeSelf { get { return active; } }
-        public bool activeInHierarchy { get { return !destroyed && active && (transform.up == null || transform.up.gameObject.activeInHierarchy); } }
-        internal bool InPrefab { get { return transform.root.gameObject.prefab; } }
-        public void SetActive(bool value) { active = value; if (value) Engine.Wake(this); }
-        internal void Attach(Component c) { c.go = this; comps.Add(c); if (c is MonoBehaviour) Engine.behaviours.Add((MonoBehaviour)c); }
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public bool activeSelf => active;
+        public bool activeInHierarchy => !destroyed && active && (transform.up == null || transform.up.gameObject.activeInHierarchy);
+        internal bool InPrefab => transform.root.gameObject.prefab;
+        public void SetActive(bool value) { active = value; Engine.Wake(this); }
+        internal void Attach(Component c) { c.go = this; comps.Add(c); if (c is MonoBehaviour b) Engine.behaviours.Add(b); }
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             c.OnAdd();
-            if (c is MonoBehaviour && activeInHierarchy && !InPrefab) Engine.Awake((MonoBehaviour)c);
+            if (c is MonoBehaviour b && activeInHierarchy && !InPrefab) Engine.Awake(b);
             return c;
         }
-        public T GetComponent<T>() { foreach (Component c in comps) if (c is T) return (T)(object)c; return default(T); }
-        public Component GetComponent(Type type) { foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
-        public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in comps) if (c is T) l.Add((T)(object)c); return l.ToArray(); }
+        public T GetComponent<T>() { foreach (Component c in comps) if (c is T t) return t; return default(T); }
+        public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in comps) if (c is T t) l.Add(t); return l.ToArray(); }
         public T GetComponentInChildren<T>() { T[] all = GetComponentsInChildren<T>(); return all.Length > 0 ? all[0] : default(T); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -72,48 +70,46 @@ namespace UnityEngine
         static void Collect<T>(GameObject g, List<T> l, bool all)
         {
             if (!all && !g.activeInHierarchy) return;
-            foreach (Component c in g.comps) if (c is T) l.Add((T)(object)c);
+            l.AddRange(g.GetComponents<T>());
             foreach (Transform t in g.transform.kids) Collect(t.gameObject, l, all);
         }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public void SendMessage(string methodName, object value = null) { Engine.Send(this, methodName, value); }
+        public Renderer renderer => GetComponent<Renderer>();
+        public Collider collider => GetComponent<Collider>();
+        public void SendMessage(string methodName, object value = null) => Engine.Send(this, methodName, value);
     }
 
     public class Component : Object
     {
         [NonSerialized] internal GameObject go;
-        public GameObject gameObject { get { return go; } }
-        public Transform transform { get { return go.transform; } }
-        public override string name { get { return go.name; } set { go.name = value; } }
-        public Renderer renderer { get { return go.renderer; } }
-        public Collider collider { get { return go.collider; } }
-        public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
+        public GameObject gameObject => go;
+        public Transform transform => go.transform;
+        public override string name { get => go.name; set => go.name = value; }
+        public Renderer renderer => go.renderer;
+        public Collider collider => go.collider;
+        public T GetComponent<T>() => go.GetComponent<T>();
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
         internal virtual void OnAdd() { }
     }
 
     public class Behaviour : Component
     {
         bool on = true;
-        public bool enabled { get { return on; } set { on = value; } }
+        public bool enabled { get => on; set => on = value; }
     }
 
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool awoken, started;
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 
     public class Transform : Component, IEnumerable
@@ -124,62 +120,37 @@ namespace UnityEngine
         [NonSerialized] internal List<Transform> kids = new List<Transform>();
         internal Transform() { }
 
-        public Transform parent { get { return up; } set { SetParent(value); } }
-        public void SetParent(Transform p, bool worldPositionStays = true)
+        public Transform parent { get => up; set => SetParent(value); }
+        public void SetParent(Transform p)
         {
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
-            if (up != null) up.kids.Remove(this);
+            up?.kids.Remove(this);
             up = p;
-            if (p != null) p.kids.Add(this);
-            if (worldPositionStays)
-            {
-                position = wp; rotation = wr;
-                Vector3 s = p == null ? Vector3.one : p.lossyScale;
-                ls = new Vector3(Div(ws.x, s.x), Div(ws.y, s.y), Div(ws.z, s.z));
-            }
+            p?.kids.Add(this);
+            position = wp;
+            rotation = wr;
+            ls = Div(ws, p == null ? Vector3.one : p.lossyScale);
             Engine.Wake(gameObject);
         }
-        public Transform root { get { return up == null ? this : up.root; } }
-        public int childCount { get { return kids.Count; } }
-        public Transform GetChild(int index) { return kids[index]; }
-        public Vector3 localPosition { get { return lp; } set { lp = value; } }
-        public Vector3 localScale { get { return ls; } set { ls = value; } }
-        public Quaternion localRotation { get { return lr; } set { lr = value; } }
-        public Vector3 position
-        {
-            get { return up == null ? lp : up.TransformPoint(lp); }
-            set { lp = up == null ? value : up.InverseTransformPoint(value); }
-        }
-        public Quaternion rotation
-        {
-            get { return up == null ? lr : up.rotation * lr; }
-            set { lr = up == null ? value : Quaternion.Inverse(up.rotation) * value; }
-        }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
-        public Vector3 lossyScale { get { return up == null ? ls : Vector3.Scale(up.lossyScale, ls); } }
-        public void Rotate(Vector3 eulerAngles) { lr = lr * Quaternion.Euler(eulerAngles); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
-            return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
-        }
-        static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
-        public Transform Find(string name)
-        {
-            Transform t = this;
-            foreach (string part in name.Split('/'))
-            {
-                t = t.kids.Find(k => k.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
-        public Transform FindChild(string name) { return Find(name); }
-        public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
+        public Transform root => up == null ? this : up.root;
+        public int childCount => kids.Count;
+        public Transform GetChild(int index) => kids[index];
+        public Vector3 localPosition { get => lp; set => lp = value; }
+        public Vector3 localScale { get => ls; set => ls = value; }
+        public Quaternion localRotation { get => lr; set => lr = value; }
+        public Vector3 position { get => up == null ? lp : up.TransformPoint(lp); set => lp = up == null ? value : up.InverseTransformPoint(value); }
+        public Quaternion rotation { get => up == null ? lr : up.rotation * lr; set => lr = up == null ? value : Quaternion.Inverse(up.rotation) * value; }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+        public Vector3 lossyScale => up == null ? ls : Vector3.Scale(up.lossyScale, ls);
+        public void Rotate(Vector3 eulerAngles) => lr = lr * Quaternion.Euler(eulerAngles);
+        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        public Vector3 InverseTransformPoint(Vector3 p) => Div(Quaternion.Inverse(rotation) * (p - position), lossyScale);
+        static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
+        public Transform Find(string name) => kids.Find(k => k.name == name);
+        public Transform FindChild(string name) => Find(name);
+        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
     }
 
     public class YieldInstruction { }
@@ -204,6 +175,5 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

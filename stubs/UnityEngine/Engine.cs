@@ -78,7 +78,7 @@ namespace UnityEngine
             behaviours.RemoveAll(b => b.destroyed);
         }
 
-        static bool Running(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
+        static bool Running(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy && !b.gameObject.InPrefab;
         static IEnumerable<GameObject> Live() => objects.Where(g => g.activeInHierarchy && !g.InPrefab).ToArray();
         static IEnumerable<MonoBehaviour> Scripts(GameObject g) => g.comps.OfType<MonoBehaviour>().Where(b => !b.destroyed).ToArray();
 

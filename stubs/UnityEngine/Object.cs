@@ -21,7 +21,6 @@ namespace UnityEngine
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public static Object Instantiate(Object original) => Engine.Clone(original);
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
         public static void Destroy(Object obj) => Engine.Destroy(obj, false);
         public static void DestroyImmediate(Object obj) => Engine.Destroy(obj, true);
         public static void DontDestroyOnLoad(Object target)
@@ -134,15 +133,12 @@ namespace UnityEngine
             Engine.Wake(gameObject);
         }
         public Transform root => up == null ? this : up.root;
-        public int childCount => kids.Count;
-        public Transform GetChild(int index) => kids[index];
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 position { get => up == null ? lp : up.TransformPoint(lp); set => lp = up == null ? value : up.InverseTransformPoint(value); }
         public Quaternion rotation { get => up == null ? lr : up.rotation * lr; set => lr = up == null ? value : Quaternion.Inverse(up.rotation) * value; }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 lossyScale => up == null ? ls : Vector3.Scale(up.lossyScale, ls);
         public void Rotate(Vector3 eulerAngles) => lr = lr * Quaternion.Euler(eulerAngles);
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);

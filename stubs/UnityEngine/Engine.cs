@@ -289,10 +289,10 @@ namespace UnityEngine
             return new Rect(a.x, a.y, c.x - a.x, c.y - a.y);
         }
         internal static List<Seen> Visible() =>
-            Live().SelectMany(g => g.comps).OfType<Renderer>().Where(r => r.enabled)
+            Live().SelectMany(g => g.comps).OfType<Renderer>().Where(r => r.enabled && r.shows != null)
                 .OrderBy(r => r.sortingLayerName == "WayBack" ? 0 : r.sortingLayerName == "DragDrop" ? 2 : 1).ThenBy(r => r.sortingOrder)
                 .ThenByDescending(r => r.transform.position.z)
-                .Select(r => new Seen { name = r.name, shows = r.shows ?? r.GetType().Name, rect = ScreenRect(r.bounds), alpha = r.color.a })
+                .Select(r => new Seen { name = r.name, shows = r.shows, rect = ScreenRect(r.bounds), alpha = r.color.a })
                 .Where(s => s.rect.xMax >= 0 && s.rect.x <= Screen.width && s.rect.yMax >= 0 && s.rect.y <= Screen.height).ToList();
         static string Px(float v) => Mathf.RoundToInt(v).ToString();
         public static List<string> Look() =>

@@ -125,7 +125,6 @@ namespace UnityEngine
             if (!c.done) routines.Add(c);
             return c;
         }
-        internal static void StopCoroutines(MonoBehaviour owner) { foreach (Coroutine c in routines) if (c.owner == owner) c.done = true; }
         static void Step(Coroutine c)
         {
             try { c.done = !c.routine.MoveNext(); }

@@ -59,7 +59,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && Engine.held;
         public static bool GetMouseButtonDown(int button) => button == 0 && Engine.held && !Engine.wasHeld;
         public static Touch[] touches => (Touch[])Engine.touches.Clone();
-        public static int touchCount => Engine.touches.Length;
     }
 
     public static class Screen

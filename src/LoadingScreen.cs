@@ -16,9 +16,9 @@ public class LoadingScreen : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		if(Input.GetMouseButtonDown(0))
+		// The loading animation shows once a load has started, so later clicks start no other.
+		if(Input.GetMouseButtonDown(0) && !animation.activeSelf)
 		{
-			// Each click starts another load coroutine; nothing stops repeats.
 			StartCoroutine(DisplayLoadingScreen(levelToLoad));
 		}
 	}

@@ -207,7 +207,7 @@ public class MainScreenManager : MonoBehaviour
 
     /// <summary>
     /// Plays a random non-looping animation from the list on one track, forever. Track 1 carries
-    /// the looping breathing plus blinking; track 0 carries the idle and expression animations.
+    /// the looping breathing, track 2 blinking; track 0 carries the idle and expression animations.
     /// </summary>
     private IEnumerator RandomAnimations(SkeletonAnimation skeletonAnimation, string[] animationNames, float initialDelayMax, int trackIndex = 0)
 	{

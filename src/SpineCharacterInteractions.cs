@@ -147,9 +147,14 @@ public class SpineCharacterInteractions : MonoBehaviour
                                             SpineItemHolder sleeveLeft = CreateSpineItemHolder(transform, "left_sleeve", skeletonAnimation, null, -1);
                                             SpineItemHolder sleeveRight = CreateSpineItemHolder(transform, "right_sleeve", skeletonAnimation, null, -1);
 
-                                            spineItemHolder.attached = new List<SpineItemHolder>() { sleeveLeft, sleeveRight };
-                                            sleeveLeft.attached = new List<SpineItemHolder>() { spineItemHolder, sleeveRight };
-                                            sleeveRight.attached = new List<SpineItemHolder>() { spineItemHolder, sleeveLeft };
+                                            // An empty sleeve slot gives no holder; the set is
+                                            // linked only when both sleeves exist.
+                                            if (sleeveLeft && sleeveRight)
+                                            {
+                                                spineItemHolder.attached = new List<SpineItemHolder>() { sleeveLeft, sleeveRight };
+                                                sleeveLeft.attached = new List<SpineItemHolder>() { spineItemHolder, sleeveRight };
+                                                sleeveRight.attached = new List<SpineItemHolder>() { spineItemHolder, sleeveLeft };
+                                            }
                                             return;
                                         }
                                     }

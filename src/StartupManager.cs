@@ -77,7 +77,7 @@ public class StartupManager : MonoBehaviour {
 	
 	void Start () {
         //Seed Random.
-        UnityEngine.Random.seed = (int)Time.time;
+        UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
 		
 		if (GameManager.Instance != null) {
 			GameManager.Instance.hasCharacterBeenSelected = false;
@@ -96,11 +96,14 @@ public class StartupManager : MonoBehaviour {
 		// The characters are built only once and kept across scene loads; on later visits the
 		// cached objects are reused instead of the scene's own.
 		if (GameManager.Instance == null || GameManager.Instance.leftSpineCharacter == null) {
+			// Started without the persistent GameManager, the screen makes it: the characters take its
+			// materials and are kept on it.
+			if (GameManager.Instance == null) {
+				new GameObject("GameManager").AddComponent<GameManager>();
+			}
 			SpineCharacters.CreateSpineCharacter (leftCharacterFaceAnimation, leftCharacterBodyAnimation, .01f);	
 			SpineCharacters.CreateSpineCharacter(rightCharacterFaceAnimation, rightCharacterBodyAnimation, .01f);
 
-			// This branch runs when Instance is null too, so these assignments need a GameManager
-			// to exist by this point.
 			GameManager.Instance.leftSpineCharacter = leftCharacterFaceAnimation.transform.parent.gameObject;
 			GameManager.Instance.rightSpineCharacter = rightCharacterFaceAnimation.transform.parent.gameObject;
 			
@@ -171,8 +174,7 @@ public class StartupManager : MonoBehaviour {
 		leftCharacterFaceAnimation.state.SetAnimation(1, "breathing", true);
 		leftCharacterBodyAnimation.state.SetAnimation(1, "breathing", true);
 		
-		// Blinking is queued on track 1, but breathing loops there forever, so GetCurrent(1) never
-		// goes null and the blink routine waits indefinitely.
+		// Blinking runs on track 2, beside the breathing that loops on track 1.
 		StartCoroutine (RandomAnimations (rightCharacterFaceAnimation, new string[] { "blinking" } , 7, 2));
 		StartCoroutine (RandomAnimations (leftCharacterFaceAnimation, new string[] { "blinking" } , 8, 2));
 
@@ -412,6 +414,8 @@ public class StartupManager : MonoBehaviour {
 			companyLogo.collider.enabled = true;
 			playButton.collider.enabled = true;
 			gardenFarmButton.collider.enabled = true;
+			originalSwipePoint = Vector2.zero;
+			latestSwipePoint = Vector2.zero;
 		};
 		
 		TouchKit.addGestureRecognizer (tapGestureRecognizer);

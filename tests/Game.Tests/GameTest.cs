@@ -40,11 +40,14 @@ public abstract class GameTest : IDisposable
 		foreach (string command in commands) Program.Command(command);
 	}
 
-	// Title screen, Play, then the character chosen on the select screen.
+	// Title screen, Play, then the character chosen on the select screen; seeded after the title screen seeds from the
+	// clock, so the main screen's random choices are the same each run.
 	protected static void MainScreenWith(string character)
 	{
 		Load("StartScreen");
-		Type("click Play", "wait 1", "click " + character, "wait 1");
+		Type("click Play", "wait 1");
+		UnityEngine.Random.seed = 0;
+		Type("click " + character, "wait 1");
 	}
 
 	protected static SkeletonAnimation Part(string name)

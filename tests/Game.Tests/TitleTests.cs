@@ -122,6 +122,9 @@ public class TitleTests : GameTest
 	public void ParentsGateRightSwipeInEachDirectionOnGardenFarmOpensTheStoreLink()
 	{
 		Load("StartScreen");
+		// Seeded after the title screen seeds from the clock, so the same directions are asked each run.
+		Type("wait 0.1");
+		Random.seed = 0;
 		HashSet<string> asked = new HashSet<string>();
 		for (int i = 1; i <= 20 && asked.Count < 4; i++)
 		{

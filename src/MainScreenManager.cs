@@ -117,7 +117,7 @@ public class MainScreenManager : MonoBehaviour
             theme.transform.position = OffScreenWardrobePos;
             runningThemes.Add(theme);
 
-            Debug.Log(theme.ThemeType2);
+            Debug.Log(theme.Type);
         }
 
         // Basic-clothes items stay hidden until a discarded upper or lower item brings them back.
@@ -150,7 +150,7 @@ public class MainScreenManager : MonoBehaviour
             if (GameManager.Instance.spineCharacterClothes == null)
             {
                 GameManager.Instance.spineCharacterClothes = character.AddComponent<SpineCharacterClothes>();
-                GameManager.Instance.spineCharacterClothes.themeType = currentTheme.ThemeType2;
+                GameManager.Instance.spineCharacterClothes.themeType = currentTheme.Type;
                 GameManager.Instance.SelectedCharacter = GameManager.Instance.SelectedCharacter;
             }
             characterFaceAnimation.gameObject.AddComponent<SpineCharacterInteractions>();
@@ -169,8 +169,8 @@ public class MainScreenManager : MonoBehaviour
         Debug.Log(currentTheme);
 
         // Set background
-        currentThemeTypeIndex = (int)currentTheme.ThemeType2;
-        // ThemeType2 values come in pairs per theme (0-11 over six themes), so index % 2 + 1 picks
+        currentThemeTypeIndex = (int)currentTheme.Type;
+        // Theme types come in pairs per theme (0-11 over six themes), so index % 2 + 1 picks
         // background 1 or 2 within the theme; e.g. index 5 gives background 2, index 4 gives
         // background 1.
         currentBackgroundObject = currentTheme.GetBackground(currentThemeTypeIndex % 2 + 1); // Make sure to add one because num % 2 = 0 is an "even" theme
@@ -245,46 +245,46 @@ public class MainScreenManager : MonoBehaviour
         int pId = (int)GameManager.Instance.SelectedCharacter;
         SoundManager.Instance.PlayRandomSoundEffect(SoundManager.Instance.sfxChooseItem);
 
-        int faceSkinIndex = 0;
         int bodySkinIndex = 0;
-        // The selected character index picks the body skin, whose name then decides the gender
+        int faceSkinIndex = 0;
+        // The selected character index picks the face skin, whose name then decides the gender
         // string. Indices outside 0-5 fall back to the same skins as index 1.
         switch (pId)
         {
             case 0: //Level 1, MALE
-                faceSkinIndex = 3;
-                bodySkinIndex = 6;
+                bodySkinIndex = 3;
+                faceSkinIndex = 6;
                 break;
             case 1:  //Level 1, FEMALE 
-                faceSkinIndex = 3;
-                bodySkinIndex = 5;
+                bodySkinIndex = 3;
+                faceSkinIndex = 5;
                 break;
             case 2: //Level 2, MALE
-                faceSkinIndex = 2;
-                bodySkinIndex = 4;
+                bodySkinIndex = 2;
+                faceSkinIndex = 4;
                 break;
             case 3: //Level 2, FEMALE
-                faceSkinIndex = 2;
-                bodySkinIndex = 3;
+                bodySkinIndex = 2;
+                faceSkinIndex = 3;
                 break;
             case 4: //Level 3, MALE 
-                faceSkinIndex = 1;
-                bodySkinIndex = 2;
+                bodySkinIndex = 1;
+                faceSkinIndex = 2;
                 break;
             case 5: //Level 3, FEMALE
-                faceSkinIndex = 1;
                 bodySkinIndex = 1;
+                faceSkinIndex = 1;
                 break;
             default:
-                faceSkinIndex = 3;
-                bodySkinIndex = 5;
+                bodySkinIndex = 3;
+                faceSkinIndex = 5;
                 break;
         }
 
         Spine.SkeletonData skeletonData = characterFaceAnimation.skeletonDataAsset.GetSkeletonData(false);
-        Spine.Skin selectedSkin = skeletonData.Skins[bodySkinIndex];
+        Spine.Skin selectedSkin = skeletonData.Skins[faceSkinIndex];
 
-        int themeIndex = (int)currentTheme.ThemeType2;
+        int themeIndex = (int)currentTheme.Type;
 
         string packageName;
         // Theme type indices pair up per costume package, so both 2 and 3 use the Cowboy
@@ -525,7 +525,7 @@ public class MainScreenManager : MonoBehaviour
         // Disable button for the duration to prevent queuing. 
         backgroundButtonActive = false;
 
-        Theme randTheme = null;
+        Theme backgroundTheme = null;
         currentThemeTypeIndex++;
 
         // Wraps after the twelfth background so the cycle is 0..11 and then starts again at 0.
@@ -535,7 +535,7 @@ public class MainScreenManager : MonoBehaviour
         }
         // Two theme type indices map to one running theme, so 7 / 2 floored gives theme 3; this
         // assumes themePrefabs are ordered by theme type and there are at least six of them.
-        randTheme = runningThemes[(int)(Math.Floor((double)currentThemeTypeIndex / 2))];
+        backgroundTheme = runningThemes[(int)(Math.Floor((double)currentThemeTypeIndex / 2))];
 
         // Throw oldBackground to high layer
         Background oldBackground = currentBackground;
@@ -543,7 +543,7 @@ public class MainScreenManager : MonoBehaviour
         // over it.
         MoveToSortLayer(oldBackground.transform, "WayBack");
 
-        currentBackgroundObject = randTheme.GetBackground(currentThemeTypeIndex % 2 + 1);
+        currentBackgroundObject = backgroundTheme.GetBackground(currentThemeTypeIndex % 2 + 1);
         GameObject go = Instantiate(currentBackgroundObject) as GameObject;
         currentBackground = go.GetComponent<Background>();
         
@@ -564,7 +564,7 @@ public class MainScreenManager : MonoBehaviour
         // Make sound
 
         SoundManager.Instance.FadeRandomAudioSource();
-        SoundManager.Instance.PlayAmbientSound(randTheme.GetAmbientSound());
+        SoundManager.Instance.PlayAmbientSound(backgroundTheme.GetAmbientSound());
     }
 
     /// <summary>
@@ -598,9 +598,9 @@ public class MainScreenManager : MonoBehaviour
         for (int i = 0; i < runningThemes.Count; i++)
         {
             Theme theme = runningThemes[i];
-            // Themes are matched by ThemeType2 rather than by reference, so two running themes
+            // Themes are matched by Type rather than by reference, so two running themes
             // with the same type would make this stop at the first one.
-            if (theme.ThemeType2 == currentTheme.ThemeType2)
+            if (theme.Type == currentTheme.Type)
             {
                 // This is our current theme, get the next, or wrap around to the beginning
                 if (i == runningThemes.Count - 1)

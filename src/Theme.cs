@@ -86,8 +86,6 @@ public class Theme : MonoBehaviour {
 		
 		namesByGroup = new List<string>();
 		int si = 0;
-		// gi is never read.
-		int gi = 1;
 		foreach(string gName in clothesNames) {
 			for(int ni=1; ni<=clothesLength[si]; ni++){
 				namesByGroup.Add(gName + "_" + ni);
@@ -452,7 +450,7 @@ public class Theme : MonoBehaviour {
 	}
 	
 	/// accessors ///
-	public ThemeType ThemeType2 {
+	public ThemeType Type {
 		get {return themeType;}
 	}
 }

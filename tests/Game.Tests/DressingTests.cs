@@ -8,7 +8,7 @@ public class DressingTests : GameTest
 	static Theme Current { get { return MainScreenManager.Instance.currentTheme; } }
 
 	// The current wardrobe's theme as attachment folders name it, e.g. "Clown".
-	static string ThemeName { get { string t = Current.ThemeType2.ToString(); return t.Substring(0, t.Length - 1); } }
+	static string ThemeName { get { string t = Current.Type.ToString(); return t.Substring(0, t.Length - 1); } }
 
 	static SpineCharacterClothes Clothes { get { return GameManager.Instance.spineCharacterClothes; } }
 
@@ -34,8 +34,8 @@ public class DressingTests : GameTest
 		Random.seed = 1;
 		Type("click CaucasianBoy", "wait 1");
 		Theme[] themes = Object.FindObjectsOfType<Theme>();
-		Assert.Equal(6, themes.Select(t => t.ThemeType2.ToString().TrimEnd('1', '2')).Distinct().Count());
-		Assert.Equal(Theme.ThemeType.Cowboy2, Current.ThemeType2);
+		Assert.Equal(6, themes.Select(t => t.Type.ToString().TrimEnd('1', '2')).Distinct().Count());
+		Assert.Equal(Theme.ThemeType.Cowboy2, Current.Type);
 		Assert.Equal(new[] { Current }, themes.Where(t => t.transform.position == MainScreenManager.Instance.WardrobeDefaultPos));
 		Assert.Equal("Cowboy_Background2(Clone)", Object.FindObjectsOfType<Background>().Single().name);
 		Assert.Contains("Sound: COWBOYAMBIENCE_BG2", Output);

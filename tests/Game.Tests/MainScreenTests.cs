@@ -28,11 +28,11 @@ public class MainScreenTests : GameTest
 		MainScreenWith("AsianGirl");
 		MainScreenManager screen = MainScreenManager.Instance;
 		// From the last wardrobe the next is the first (RulesTests): step off it first.
-		if (screen.currentTheme.ThemeType2 == Wardrobes[5]) Type("click WardrobeButton", "wait 2.5");
+		if (screen.currentTheme.Type == Wardrobes[5]) Type("click WardrobeButton", "wait 2.5");
 		Theme old = screen.currentTheme;
 		Type("click WardrobeButton", "wait 2.5");
 		Theme next = screen.currentTheme;
-		Assert.Equal(Wardrobes[Array.IndexOf(Wardrobes, old.ThemeType2) + 1], next.ThemeType2);
+		Assert.Equal(Wardrobes[Array.IndexOf(Wardrobes, old.Type) + 1], next.Type);
 		Assert.Equal(screen.OffScreenWardrobePos.x, old.transform.position.x, 3);
 		Assert.False(old.transform.Find("ScrollArea").collider.enabled);
 		Near(screen.WardrobeDefaultPos, next.transform.position);
@@ -46,7 +46,7 @@ public class MainScreenTests : GameTest
 	{
 		MainScreenWith("AsianGirl");
 		Background old = UnityEngine.Object.FindObjectsOfType<Background>().Single();
-		int index = ((int)MainScreenManager.Instance.currentTheme.ThemeType2 + 1) % 12;
+		int index = ((int)MainScreenManager.Instance.currentTheme.Type + 1) % 12;
 		string theme = ((Theme.ThemeType)index).ToString().TrimEnd('1', '2'), number = (index % 2 + 1).ToString();
 		Type("click BackgroundButton");
 		Background next = UnityEngine.Object.FindObjectsOfType<Background>().Single(b => b != old);

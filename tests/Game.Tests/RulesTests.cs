@@ -18,7 +18,7 @@ public class RulesTests : GameTest
 	{
 		MainScreenWith("AsianGirl");
 		MainScreenManager screen = MainScreenManager.Instance;
-		string theme = screen.currentTheme.ThemeType2.ToString().TrimEnd('1', '2');
+		string theme = screen.currentTheme.Type.ToString().TrimEnd('1', '2');
 		// Scroll the open box up, then drag upper_7 out: the male top 1 and its sleeves are lifted.
 		Type("click Bottom", "wait 1", "down 595 330", "drag 595 700", "up", "down upper_7", "drag 450 400");
 		Assert.Equal(new[] { "left_sleeve=" + theme + "/6.Sleeves MALE/sleeves_A_1", "right_sleeve=" + theme + "/6.Sleeves MALE/sleeves_A_1",
@@ -88,9 +88,9 @@ public class RulesTests : GameTest
 		Type("click BackgroundButton", "wait 1");
 		Assert.Equal("Clown_Background1(Clone)", Object.FindObjectsOfType<Background>().Single().name);
 		MainScreenManager screen = MainScreenManager.Instance;
-		for (int i = 0; i < 6 && screen.currentTheme.ThemeType2 != Wardrobes[5]; i++) Type("click WardrobeButton", "wait 2.5");
+		for (int i = 0; i < 6 && screen.currentTheme.Type != Wardrobes[5]; i++) Type("click WardrobeButton", "wait 2.5");
 		Type("click WardrobeButton", "wait 2.5");
-		Assert.Equal(Wardrobes[0], screen.currentTheme.ThemeType2);
+		Assert.Equal(Wardrobes[0], screen.currentTheme.Type);
 	}
 
 	// Opens the store link's parents' gate and swipes two fingers the way it asks, over a distance in pixels.

@@ -131,7 +131,6 @@ public class ItemWardrobe : MonoBehaviour {
 			
 				float renderMinX = bodyAnimation.renderer.bounds.min.x;
 				float renderMaxX = bodyAnimation.renderer.bounds.max.x;
-				float renderSizeX = bodyAnimation.renderer.bounds.size.x;
 
 				// A drop counts as worn only when its x lies strictly inside the body renderer's
 				// horizontal bounds; y is ignored.
@@ -202,7 +201,6 @@ public class ItemWardrobe : MonoBehaviour {
 		SpineItemHolder childSpineItem = go.GetComponent<SpineItemHolder>();
 		if (childSpineItem != null) {
 			DestroyImmediate(go);
-			go = null;
 		}
 	}
 
@@ -237,7 +235,7 @@ public class ItemWardrobe : MonoBehaviour {
 			index = faceSkeletonData.FindSlotIndex(slotName);
 			spineAttachment = faceSkin.GetAttachment(index, skinName + "/1.Headgear/hat_"+attachmentName) as RegionAttachment;
 
-			SpineItemHolder spineItem = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, faceAnimation, spineAttachment, 0);
+			SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, faceAnimation, spineAttachment, 0);
 		}
 		else if (itemName.Contains("neckacc_")) {
  			string attachmentName = itemName.Replace("neckacc_", string.Empty);
@@ -245,7 +243,7 @@ public class ItemWardrobe : MonoBehaviour {
 			index = bodySkeletonData.FindSlotIndex(slotName);
 			spineAttachment = bodySkin.GetAttachment(index, skinName + "/2.Neckacc/neckacc_"+attachmentName) as RegionAttachment;
 
-			SpineItemHolder spineItem = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, bodyAnimation, spineAttachment, 0);
+			SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, bodyAnimation, spineAttachment, 0);
 		}
 		else if (itemName.Contains("faceacc_")) {
 			string attachmentName = itemName.Replace("faceacc_", string.Empty);
@@ -253,7 +251,7 @@ public class ItemWardrobe : MonoBehaviour {
 			index = faceSkeletonData.FindSlotIndex(slotName);
 			spineAttachment = faceSkin.GetAttachment(index, skinName + "/3.Faceacc/faceacc_"+attachmentName) as RegionAttachment;
 
-			SpineItemHolder spineItem = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, faceAnimation, spineAttachment, 0);
+			SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, faceAnimation, spineAttachment, 0);
 		}
 		else if (itemName.Contains("waistacc_")) {
 			string attachmentName = itemName.Replace("waistacc_", string.Empty);
@@ -261,7 +259,7 @@ public class ItemWardrobe : MonoBehaviour {
 			index = bodySkeletonData.FindSlotIndex(slotName);
 			spineAttachment = bodySkin.GetAttachment(index, skinName + "/4.Waistacc/waistacc_"+attachmentName) as RegionAttachment;
 
-			SpineItemHolder spineItem = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, bodyAnimation, spineAttachment, 0);
+			SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, bodyAnimation, spineAttachment, 0);
 		}
 		else if (itemName.Contains("upper_")) {
 			// Indices 1..6 are female and 7..12 male; e.g. upper_9 becomes male upper_3. A
@@ -305,7 +303,7 @@ public class ItemWardrobe : MonoBehaviour {
 			index = bodySkeletonData.FindSlotIndex(slotName);
 			spineAttachment = bodySkin.GetAttachment(index, skinName + "/7.Lower " + skinGender + "/lower_" + attachmentIndex) as RegionAttachment;
 
-			SpineItemHolder spineItem = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, bodyAnimation, spineAttachment, 0);
+			SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, slotName, bodyAnimation, spineAttachment, 0);
 		}
 		else if (itemName.Contains("footgear_")) {
 			int attachmentIndex = System.Convert.ToInt32(itemName.Replace("footgear_", string.Empty));
@@ -314,22 +312,22 @@ public class ItemWardrobe : MonoBehaviour {
 
 			index = bodySkeletonData.FindSlotIndex("left_shoe");
 			spineAttachment = bodySkin.GetAttachment(index, skinName + "/8.Footgear " + skinGender + "/footgear_" + attachmentIndex) as RegionAttachment;
-			SpineItemHolder spineItemLeftSleeve = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, "left_shoe", bodyAnimation, spineAttachment, 0);
+			SpineItemHolder spineItemLeftShoe = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, "left_shoe", bodyAnimation, spineAttachment, 0);
 
 			index = bodySkeletonData.FindSlotIndex("right_shoe");
 			spineAttachment = bodySkin.GetAttachment(index, skinName + "/8.Footgear " + skinGender + "/footgear_" + attachmentIndex) as RegionAttachment;
-			SpineItemHolder spineItemRightSleeve = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, "right_shoe", bodyAnimation, spineAttachment, 0);
+			SpineItemHolder spineItemRightShoe = SpineCharacterInteractions.CreateSpineItemHolder(itemSprite.transform, "right_shoe", bodyAnimation, spineAttachment, 0);
 
 			// Shoes sit half their separation either side of the pointer; e.g. targets at x 1 and
 			// -1 give offsets +1 and -1.
-			spineItemLeftSleeve.offset = Vector3.zero + (spineItemLeftSleeve.targetPosition - spineItemRightSleeve.targetPosition)/2;
-			spineItemRightSleeve.offset = Vector3.zero - (spineItemLeftSleeve.targetPosition - spineItemRightSleeve.targetPosition)/2;
+			spineItemLeftShoe.offset = Vector3.zero + (spineItemLeftShoe.targetPosition - spineItemRightShoe.targetPosition)/2;
+			spineItemRightShoe.offset = Vector3.zero - (spineItemLeftShoe.targetPosition - spineItemRightShoe.targetPosition)/2;
 
-			spineItemLeftSleeve.cancelPosition = itemSprite.transform.position + spineItemLeftSleeve.offset;
-			spineItemRightSleeve.cancelPosition = itemSprite.transform.position + spineItemRightSleeve.offset;
+			spineItemLeftShoe.cancelPosition = itemSprite.transform.position + spineItemLeftShoe.offset;
+			spineItemRightShoe.cancelPosition = itemSprite.transform.position + spineItemRightShoe.offset;
 
-			spineItemLeftSleeve.attached = new List<SpineItemHolder>() { spineItemRightSleeve };
-			spineItemRightSleeve.attached = new List<SpineItemHolder>() { spineItemLeftSleeve };
+			spineItemLeftShoe.attached = new List<SpineItemHolder>() { spineItemRightShoe };
+			spineItemRightShoe.attached = new List<SpineItemHolder>() { spineItemLeftShoe };
 		}
 	}
 

@@ -172,7 +172,7 @@ public class SpineCharacterInteractions : MonoBehaviour
                                 }
                                 else
                                 {
-                                    SpineItemHolder spineItemHolder = CreateSpineItemHolder(transform, "lower_clothes", skeletonAnimation);
+                                    CreateSpineItemHolder(transform, "lower_clothes", skeletonAnimation);
                                 }
                             }
                         }
@@ -221,29 +221,26 @@ public class SpineCharacterInteractions : MonoBehaviour
                                          , slot.bone
                                          , tempVertices);
         
-        Vector3 wp = Camera.main.WorldToScreenPoint(new Vector3(tempVertices[0], tempVertices[1])); // bottom left;
+        Vector3 wpBottomLeft = Camera.main.WorldToScreenPoint(new Vector3(tempVertices[0], tempVertices[1])); // bottom left;
         
         Vector3 wpTopLeft = Camera.main.WorldToScreenPoint(new Vector3(tempVertices[2], tempVertices[3])); // top left;
         
-        Vector3 wp2 = Camera.main.WorldToScreenPoint(new Vector3(tempVertices[4], tempVertices[5])); // top right;
+        Vector3 wpTopRight = Camera.main.WorldToScreenPoint(new Vector3(tempVertices[4], tempVertices[5])); // top right;
         
         Vector3 wpRight = Camera.main.WorldToScreenPoint(new Vector3(tempVertices[6], tempVertices[7])); // bot right;
         
         
         // When you flip something, boundaries of the image changes.
         //([0], [1]), ([2], [3]), ([4], [5]), ([6], [7])
-        float height = (wp2.y - wpRight.y);
-        float width = (wpRight.x - wp.x);
+        float height = (wpTopRight.y - wpRight.y);
+        float width = (wpRight.x - wpBottomLeft.x);
         
-        float x = wp.x;
+        float x = wpBottomLeft.x;
         float y = wpTopLeft.y;
         
-        Rect rect = new Rect(x, y, width, height);
         // The screen-space box centre is turned back into a world point at depth 8. Example: left
         // x 100 and width 40 with top y 300 and height 60 give the centre (120, 270).
-        Vector3 vector3 = new Vector3(x + width / 2, y - height / 2, 8);
-        Vector3 offset = Camera.main.ScreenToWorldPoint(vector3);
-        return offset;
+        return Camera.main.ScreenToWorldPoint(new Vector3(x + width / 2, y - height / 2, 8));
     }
 
     /// <summary>
@@ -340,7 +337,7 @@ public class SpineCharacterInteractions : MonoBehaviour
         else
         {
             spineItemHolder.startingPosition = 
-                ComputeImageOffset(skeletonAnimation, slot, imageRegion) - (Vector3)transform.position;
+                ComputeImageOffset(skeletonAnimation, slot, imageRegion) - transform.position;
             spineItemHolder.targetPosition = 
                 ComputeImageOffset(skeletonAnimation, slot, imageRegion);
         }
@@ -516,17 +513,16 @@ public class SpineCharacterInteractions : MonoBehaviour
                 Vector3 curScreenSpace = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenSpace.z);
                 Vector3 curPosition = Camera.main.ScreenToWorldPoint(curScreenSpace) + sih.offset;
                 
-                // Despite the names, skeletonXMax holds the left edge and skeletonXMin the right
-                // edge of the skeleton renderer bounds, so the test below means "dropped left of
-                // or right of the character".
-                float skeletonXMax = skeletonAnimation.renderer.bounds.min.x;
-                float skeletonXMin = skeletonAnimation.renderer.bounds.max.x;
-                float skeletonXSize = skeletonAnimation.renderer.bounds.size.x;
+                // skeletonXMin and skeletonXMax are the left and right edges of the skeleton
+                // renderer bounds, so the test below means "dropped left of or right of the
+                // character".
+                float skeletonXMin = skeletonAnimation.renderer.bounds.min.x;
+                float skeletonXMax = skeletonAnimation.renderer.bounds.max.x;
 
                 // The drop point is the pointer position plus the grab offset, the same point
                 // OnMouseDrag places the picture at. Only the x axis decides removal; dropping
                 // above or below the character still counts as inside.
-                if (curPosition.x > skeletonXMin || curPosition.x < skeletonXMax)
+                if (curPosition.x > skeletonXMax || curPosition.x < skeletonXMin)
                 {
                     // Remove dragged item                    
                     sih.toRemove = true;
@@ -598,14 +594,13 @@ public class SpineCharacterInteractions : MonoBehaviour
                 Vector3 curScreenSpace = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenSpace.z);
                 Vector3 curPosition = Camera.main.ScreenToWorldPoint(curScreenSpace) + sih.offset;
                 
-                float skeletonXMax = skeletonAnimation.renderer.bounds.min.x;
-                float skeletonXMin = skeletonAnimation.renderer.bounds.max.x;
-                float skeletonXSize = skeletonAnimation.renderer.bounds.size.x;
+                float skeletonXMin = skeletonAnimation.renderer.bounds.min.x;
+                float skeletonXMax = skeletonAnimation.renderer.bounds.max.x;
                 
-                // With the same bound names, any position the first pass kept satisfies this, so
+                // Any position the first pass kept satisfies this, so
                 // every remaining item slides back to startingPosition and is put back on the
                 // character by RemoveSprite.
-                if (curPosition.x < skeletonXMin || curPosition.x > skeletonXMax)
+                if (curPosition.x < skeletonXMax || curPosition.x > skeletonXMin)
                 {
                     sih.toRemove = true;
 
@@ -639,9 +634,9 @@ public class SpineCharacterInteractions : MonoBehaviour
 
     void RemoveSpriteAfterRemovingClothes(object param)
     {
-        GameObject gameObject = (GameObject)param;
+        GameObject holder = (GameObject)param;
         
-        SpineItemHolder sih = gameObject.GetComponent<SpineItemHolder>();
+        SpineItemHolder sih = holder.GetComponent<SpineItemHolder>();
         if (sih != null)
         {
             // The image was hidden by setting its alpha to 0 when lifted; alpha has to be restored
@@ -650,16 +645,15 @@ public class SpineCharacterInteractions : MonoBehaviour
             sih.imageRegion.A = 1f;
             // DestroyImmediate is used so the holder is gone before the next frame's child scans
             // in Update and in the pointer handlers.
-            DestroyImmediate(gameObject);
-            gameObject = null;
+            DestroyImmediate(holder);
         }
     }
 
     void RemoveSprite(object param)
     {
-        GameObject gameObject = (GameObject)param;
+        GameObject holder = (GameObject)param;
 
-        SpineItemHolder sih = gameObject.GetComponent<SpineItemHolder>();
+        SpineItemHolder sih = holder.GetComponent<SpineItemHolder>();
         if (sih != null)
         {
             // Sliding back either restores the saved attachment name, when the slot was switched
@@ -675,8 +669,7 @@ public class SpineCharacterInteractions : MonoBehaviour
                     sih.imageRegion.A = 1f;
                 }
             }
-            DestroyImmediate(gameObject);
-            gameObject = null;
+            DestroyImmediate(holder);
         }
     }
 }

@@ -81,8 +81,8 @@ public class ItemWearable : MonoBehaviour {
 
 		// Left of x 2 the item snaps back to the character; at or right of it the item is
 		// discarded and, for upper or lower, basic clothes come back.
-		if(gameObject.transform.position.x < 2.0f) {
-			iTween.MoveTo(gameObject, iTween.Hash("x", MainScreenManager.Instance.CharacterWardrobePos.x, "y", 0, "time", 0.7f));
+		if(gameObject.transform.position.x < MainScreenManager.xPosThresh) {
+			iTween.MoveTo(gameObject, iTween.Hash("x", MainScreenManager.Instance.CharacterWardrobePos.x, "y", 0, "time", MainScreenManager.itemMoveTime));
 		}
 		else {
 			if(this.type == ItemType.Lower) {

@@ -36,7 +36,7 @@ public class LevelManager : MonoBehaviour
 			yield return 0;
 		}
 
-		loadingSkeletonAnimation = GameObject.FindObjectsOfType<GameObject>().Select(g => g).Where(g => g.name.Equals("LoadingSkeletonAnimation")).FirstOrDefault();
+		loadingSkeletonAnimation = GameObject.FindObjectsOfType<GameObject>().Where(g => g.name.Equals("LoadingSkeletonAnimation")).FirstOrDefault();
 
 		if(loadingSkeletonAnimation != null) {
 			iTween.ValueTo(loadingSkeletonAnimation, iTween.Hash("from", 1.0f, "to", 0.0f, "time", 0.7f, "easetype", "linear", "onupdate", "FadeAnimation", "onupdatetarget", this.gameObject, "oncomplete", "FadeComplete", "oncompletetarget", this.gameObject));

@@ -22,7 +22,7 @@ public class PhotoSnapshot : MonoBehaviour
 		Debug.Log ("Screen = " + Screen.height + "x" + Screen.width);
 		// This is the aspect ratio height over width, and it is divided by 1.5 below. For example,
 		// a 1024x768 screen gives 0.75, so the background's Y scale is 2 × 0.75 / 1.5 = 1.0.
-		float scaleY = (((float)Screen.height) / ((float)Screen.width));
+		float scaleY = (float)Screen.height / Screen.width;
 		Debug.Log ("Scale y = " + scaleY);
 		background.transform.localScale = new Vector3 (2.0f, 2.0f * scaleY / 1.5f, 1.0f);
 		snapshot.transform.localScale = new Vector3 (1.87f, 1.9f * scaleY / 1.5f, 1.0f);			

@@ -44,18 +44,18 @@ public class SpineCharacters : MonoBehaviour {
         skeletonDataAsset.toAnimation = new[] {"idle1", "idle2", "idle3"};
         skeletonDataAsset.duration = new float[3];
 
-        var facetAtlasMaterial = ScriptableObject.CreateInstance<AtlasAsset>();
-        facetAtlasMaterial.atlasFile = atlasData;
-        facetAtlasMaterial.materials = GameManager.Instance.characterMaterials;
+        var faceAtlasMaterial = ScriptableObject.CreateInstance<AtlasAsset>();
+        faceAtlasMaterial.atlasFile = atlasData;
+        faceAtlasMaterial.materials = GameManager.Instance.characterMaterials;
 
-        var facetSkeletonData = Resources.Load("Characters/face", typeof(TextAsset)) as TextAsset;
-        var facetSkeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
-        facetSkeletonDataAsset.atlasAsset = facetAtlasMaterial;
-        facetSkeletonDataAsset.skeletonJSON = facetSkeletonData;
-        facetSkeletonDataAsset.scale = scale;
-        facetSkeletonDataAsset.fromAnimation = new[] {"idle1", "idle2", "idle3"};
-        facetSkeletonDataAsset.toAnimation = new[] {"idle1", "idle2", "idle3"};
-        facetSkeletonDataAsset.duration = new float[3];
+        var faceSkeletonData = Resources.Load("Characters/face", typeof(TextAsset)) as TextAsset;
+        var faceSkeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+        faceSkeletonDataAsset.atlasAsset = faceAtlasMaterial;
+        faceSkeletonDataAsset.skeletonJSON = faceSkeletonData;
+        faceSkeletonDataAsset.scale = scale;
+        faceSkeletonDataAsset.fromAnimation = new[] {"idle1", "idle2", "idle3"};
+        faceSkeletonDataAsset.toAnimation = new[] {"idle1", "idle2", "idle3"};
+        faceSkeletonDataAsset.duration = new float[3];
 
         characterBodyAnimation.skeletonDataAsset = skeletonDataAsset;
         characterBodyAnimation.initialSkinName = "Caucasian_Body";
@@ -64,7 +64,7 @@ public class SpineCharacters : MonoBehaviour {
         characterBodyAnimation.Reset();
         characterBodyAnimation.loop = false;
 
-        characterFaceAnimation.skeletonDataAsset = facetSkeletonDataAsset;
+        characterFaceAnimation.skeletonDataAsset = faceSkeletonDataAsset;
         characterFaceAnimation.initialSkinName = "Caucasian_Male";
         characterFaceAnimation.Reset();
         characterFaceAnimation.loop = false;
